@@ -1108,4 +1108,16 @@ public class ManController : MonoBehaviour
 		theCam.camera.enabled = true;
 		Reset();
 	}
+
+	IEnumerator Beat() {
+		canMove = false;
+		theCam.camera.enabled = false;
+		lights.SetActive(false);
+		leave.collider.enabled = true;
+		Application.LoadLevelAdditive("Beat");
+		yield return new WaitForSeconds(5.0f);
+		lights.SetActive(true);
+		theCam.camera.enabled = true;
+		Reset();
+	}
 }
