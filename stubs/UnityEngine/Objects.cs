@@ -147,9 +147,12 @@ namespace UnityEngine
 	{
 		public static void print(object message) { Console.WriteLine(message); }
 
-		internal object Call(string method, object value = null)
+		const BindingFlags Any = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
+
+		internal object Call(string method, object value = null) => Run(GetType().GetMethod(method, Any), value);
+
+		object Run(MethodInfo m, object value)
 		{
-			MethodInfo m = GetType().GetMethod(method, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
 			if (m == null) { return null; }
 			ParameterInfo[] p = m.GetParameters();
 			return m.Invoke(this, p.Length == 0 ? null : new[] { Convert.ChangeType(value, p[0].ParameterType) });
@@ -158,11 +161,12 @@ namespace UnityEngine
 		// A void method just runs; an IEnumerator runs to its first yield and goes on frame by frame.
 		public void StartCoroutine(string methodName, object value = null)
 		{
-			if (GetType().GetMethod(methodName, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic) == null)
+			MethodInfo m = GetType().GetMethod(methodName, Any);
+			if (m == null)
 			{
 				Console.WriteLine("Coroutine '" + methodName + "' couldn't be started!");
 			}
-			else if (Call(methodName, value) is IEnumerator e)
+			else if (Run(m, value) is IEnumerator e)
 			{
 				Engine.Step(new Engine.Routine { owner = this, name = methodName, steps = e });
 			}
