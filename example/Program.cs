@@ -10,6 +10,7 @@ public class House
 	public ManController man;
 	public SmoothCameraWithBumper cam;
 	public bool over;
+	GUIText score, prompt;
 	GameObject inside;
 	bool entered;
 	string[] shown = new string[6];
@@ -59,8 +60,8 @@ public class House
 		foreach (string n in "ReturnGarbage ReturnPlate Block Kill".Split()) { Trigger(n); }
 		Make("MowerBoxes");
 		Prop("Wrench", null, false);
-		Add<GUIText>("ScoreKeeper");
-		Add<GUIText>("InteractText");
+		score = Add<GUIText>("ScoreKeeper");
+		prompt = Add<GUIText>("InteractText");
 		Add<AudioSource>("Birds");
 		foreach (string n in new[] { "", "2" }) {
 			ButtonDoor toilet = Add<ButtonDoor>("ToiletThing" + n);
@@ -187,8 +188,8 @@ public class House
 		});
 		AudioSource steps = man.GetComponent<AudioSource>();
 		string[] now = {
-			"score: " + GameObject.Find("ScoreKeeper").guiText.text,
-			"prompt: " + GameObject.Find("InteractText").guiText.text,
+			"score: " + score.text,
+			"prompt: " + prompt.text,
 			"she says: " + man.voice.text,
 			"footsteps: " + steps.clip?.name + (steps.mute ? " (muted)" : ""),
 			"view: " + (cam.firstPersonView ? "first person" : "third person"),
