@@ -214,11 +214,9 @@ public class ManController : MonoBehaviour
 					// 0.7071 is about 1/√2, so a diagonal input of (1, 1) becomes (0.707, 0.707)
 					// with a length of 1. Diagonal walking is then no faster than straight
 					// walking.
-					var max = 0.7071;
-					moveDirection = new Vector3(Input.GetAxis("Horizontal") * (float)max, 0, Input.GetAxis("Vertical") * (float)max);
+					moveDirection = new Vector3(Input.GetAxis("Horizontal") * 0.7071f, 0, Input.GetAxis("Vertical") * 0.7071f);
 				} else {
-					var max = 1.0;
-					moveDirection = new Vector3(Input.GetAxis("Horizontal") * (float)max, 0, Input.GetAxis("Vertical") * (float)max);
+					moveDirection = new Vector3(Input.GetAxis("Horizontal"), 0, Input.GetAxis("Vertical"));
 				}
 			} else {
 				// In third person the horizontal axis and the mouse both turn the body, and only
