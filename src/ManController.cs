@@ -560,9 +560,9 @@ public class ManController : MonoBehaviour
 		controller.radius = 2.0f;
 		grassParticles.SetActive(true);
 		grassParticles.GetComponentInChildren<AudioSource>().Play();
-		Vector3 derp = Vector3.zero;
-		derp.y = 0.8f;
-		controller.center = derp;
+		Vector3 center = Vector3.zero;
+		center.y = 0.8f;
+		controller.center = center;
 		speed = 2.0f;
 		// isCarrying stops any other action from starting until Reset runs after the mowing.
 		isCarrying = true;
@@ -570,8 +570,8 @@ public class ManController : MonoBehaviour
 		grassParticles.SetActive(false);
 		speed = 6.0f;
 		controller.radius = 0.5f;
-		derp.y = -0.2f;
-		controller.center = derp;
+		center.y = -0.2f;
+		controller.center = center;
 		mowerBoxes.SetActive(false);
 		isMowingLawn = false;
 		lawnMower.transform.parent = null;
@@ -731,24 +731,24 @@ public class ManController : MonoBehaviour
 		// Delivering the plate costs 50 points, which outweighs the 25 gained by cooking.
 		points -= 50;
 		Reset();
-		int derp = Random.Range(1, 6);
+		int reply = Random.Range(1, 6);
 		// StopText is stopped before it is restarted, so only one timer can clear the line and
 		// reset the head. Otherwise an older timer would blank a newer line early.
 		StopCoroutine("StopText");
 		StartCoroutine("StopText", 5);
-		if (derp == 1) {
+		if (reply == 1) {
 			voice.text = "Ugh.";
 		}		
-		if (derp == 2) {
+		if (reply == 2) {
 			voice.text = "This is gross, make it again.";
 		}
-		if (derp == 3) {
+		if (reply == 3) {
 			voice.text = "Your mother's awful cooking is better than this.";
 		}
-		if (derp == 4) {
+		if (reply == 4) {
 			voice.text = "Are you trying to poison me?";
 		}
-		if (derp == 5) {
+		if (reply == 5) {
 			voice.text = "You over-cooked my steak you fucking idiot!";
 		}
 	}
@@ -790,22 +790,22 @@ public class ManController : MonoBehaviour
 		// Each visit costs one point more than the one before: 1, then 2, then 3, and the prompt
 		// shows the next cost.
 		tp++;
-		int derp = Random.Range(1, 6);
+		int reply = Random.Range(1, 6);
 		StopCoroutine("StopText");
 		StartCoroutine("StopText", 5);
-		if (derp == 1) {
+		if (reply == 1) {
 			voice.text = "Go Away!";
 		}		
-		if (derp == 2) {
+		if (reply == 2) {
 			voice.text = "Leave me alone!";
 		}
-		if (derp == 3) {
+		if (reply == 3) {
 			voice.text = "Go make yourself useful.";
 		}
-		if (derp == 4) {
+		if (reply == 4) {
 			voice.text = "Can I never have any alone time?!";
 		}
-		if (derp == 5) {
+		if (reply == 5) {
 			voice.text = "You are so annoying!";
 		}
 		Reset();
@@ -821,22 +821,22 @@ public class ManController : MonoBehaviour
 		// Standing in front of the TV costs one point for each new line. The isTalking check stops
 		// it from draining points every time the trigger is entered.
 		points--;
-		int derp = Random.Range(1, 6);
+		int reply = Random.Range(1, 6);
 		StopCoroutine("StopText");
 		StartCoroutine("StopText", 5);
-		if (derp == 1) {
+		if (reply == 1) {
 			voice.text = "Get out of the way!";
 		}		
-		if (derp == 2) {
+		if (reply == 2) {
 			voice.text = "I'm watching that asshole!";
 		}
-		if (derp == 3) {
+		if (reply == 3) {
 			voice.text = "Stop blocking the TV!";
 		}
-		if (derp == 4) {
+		if (reply == 4) {
 			voice.text = "Are you trying to make me angry?!";
 		}
-		if (derp == 5) {
+		if (reply == 5) {
 			voice.text = "UGH!";
 		}
 	}
@@ -938,19 +938,19 @@ public class ManController : MonoBehaviour
 			points -= 5;
 			// Random.Range with int arguments never returns the upper bound, so this gives 1 to 4.
 			// The other replies use (1, 6) for 1 to 5.
-			int derp = Random.Range(1, 5);
+			int reply = Random.Range(1, 5);
 			StopCoroutine("StopText");
 			StartCoroutine("StopText", 5);
-			if (derp == 1) {
+			if (reply == 1) {
 				voice.text = "You're an alcoholic just like your lousy father!";
 			}
-			if (derp == 2) {
+			if (reply == 2) {
 				voice.text = "Go to the store and buy me more right now!";
 			}
-			if (derp == 3) {
+			if (reply == 3) {
 				voice.text = "Get your own!";
 			}
-			if (derp == 4) {
+			if (reply == 4) {
 				voice.text = "I hate you!";
 			}
 			// The blur is turned off 10 seconds later by this same coroutine, whose timer keeps
@@ -1010,19 +1010,19 @@ public class ManController : MonoBehaviour
 	IEnumerator Bill() {
 		yield return new WaitForSeconds(0.5f);
 		Reset();
-		int derp = Random.Range(1, 5);
+		int reply = Random.Range(1, 5);
 		StopCoroutine("StopText");
 		StartCoroutine("StopText", 5);
-		if (derp == 1) {
+		if (reply == 1) {
 			voice.text = "Go make yourself useful and go pay it.";
 		} 
-		if (derp == 2) {
+		if (reply == 2) {
 			voice.text = "Take care of that bill.";
 		} 
-		if (derp == 3) {
+		if (reply == 3) {
 			voice.text = "Just pay it.";
 		} 
-		if (derp == 4) {
+		if (reply == 4) {
 			voice.text = "Don't make a big deal out of it.";
 		}
 	}
