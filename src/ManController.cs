@@ -35,7 +35,7 @@ public class ManController : MonoBehaviour
 	public TextMesh voice;
 	public Animation wifeHead;
 	private Vector3 headPos = Vector3.zero;
-	private float tp = 1.0f;
+	private float sitCost = 1.0f;
 	private Vector3 wantedRot;
 	public GameObject gunCol;
 
@@ -367,7 +367,7 @@ public class ManController : MonoBehaviour
 			interactText.text = "Clean the dishes (+25)";
 			break;
 			case "Sit":
-			interactText.text = "Watch TV with your wife (-" + tp + ")";
+			interactText.text = "Watch TV with your wife (-" + sitCost + ")";
 			break;
 			case "Gun":
 			interactText.text = "Grab your gun";
@@ -496,7 +496,7 @@ public class ManController : MonoBehaviour
 			interactText.text = "Clean the dishes (+25)";
 			break;
 			case "Sit":
-			interactText.text = "Watch TV with your wife (-" + tp + ")";
+			interactText.text = "Watch TV with your wife (-" + sitCost + ")";
 			break;
 			case "Gun":
 			interactText.text = "Grab your gun";
@@ -786,10 +786,10 @@ public class ManController : MonoBehaviour
 	}
 	
 	void Sit() {
-		points -= tp;
+		points -= sitCost;
 		// Each visit costs one point more than the one before: 1, then 2, then 3, and the prompt
 		// shows the next cost.
-		tp++;
+		sitCost++;
 		int reply = Random.Range(1, 6);
 		StopCoroutine("StopText");
 		StartCoroutine("StopText", 5);
